@@ -14,6 +14,11 @@ namespace RDMServices
         public ushort slothi;
         public ushort slotlo;
 
+        //The null address: file, slothi and slotlo are all 0.
+        public DB_ADDR()
+        {
+        }
+
         public DB_ADDR(byte[] data, int startIndex)
         {
             this.file = BitConverter.ToUInt16(data, startIndex);
