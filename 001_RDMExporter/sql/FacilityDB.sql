@@ -1,0 +1,56 @@
+-- FacilityDB (App.config's FacilityDB, RDMFacility): facility_master and the tables that
+-- FacilityDatabaseToSQL and FacilityDatabaseToSQL_Merge bulk-copy each facility database into.
+-- SqlBulkCopy maps columns by position: each table's columns are in its DataTable's order.
+
+CREATE TABLE facility_master (FacilityID int IDENTITY(1,1) PRIMARY KEY, FacilityName varchar(50), Demarcation varchar(50), Prefix varchar(50), MergeFacilityName varchar(50), separator int);
+CREATE TABLE facility_description (FacilityID int, ID int, Description varchar(50));
+CREATE TABLE facility (FacilityID int, ID int, Site_FacilityID int, DescriptionID int, BackupRetention int, BackupFrequency int, BuildingDefault int, CabinetDefault int, CoreDefault int, CoremarkDefault int, DepartmentDefault int, DisplacedDefault int, DoorDefault int, EmployeeDefault int, FacilityDefault int, HookDefault int, KeyDefault int, KeymarkDefault int, KeyringDefault int, LockDefault int, MasterkeyDefault int, ProductDefault int, ReportDefault int, SiteDefault int, UnassignedDefault int, UserDefault int, KeySerial int, CoreSerial int, LockSerial int);
+CREATE TABLE facility_zones (FacilityID int, ID int, FacilityZoneName varchar(50));
+CREATE TABLE facility_notes (FacilityID int, ID int, Note varchar(max));
+CREATE TABLE buildings (FacilityID int, ID int, FacilityZoneID int, DescriptionID int, BuildingName varchar(50));
+CREATE TABLE building_notes (FacilityID int, ID int, Note varchar(max));
+CREATE TABLE departments (FacilityID int, ID int, DepartmentName varchar(50), DescriptionID int);
+CREATE TABLE department_notes (FacilityID int, ID int, Note varchar(max));
+CREATE TABLE employees (FacilityID int, ID int, EmployeeTypeID int, EmployeeTitleID int, DescriptionID int, LastName varchar(50), FirstName varchar(50), MiddleInit varchar(50), EmployeeID varchar(50), DepartmentID int, EmployeeUID int);
+CREATE TABLE employee_notes (FacilityID int, ID int, Note varchar(max));
+CREATE TABLE employee_types (FacilityID int, ID int, EmployeeTypeName varchar(50));
+CREATE TABLE employee_titles (FacilityID int, ID int, EmployeeTitleName varchar(50));
+CREATE TABLE employees_deleted (FacilityID int, ID int, EmployeeTypeIDDel int, EmployeeTitleIDDel int, DescriptionIDDel int, LastNameDel varchar(50), FirstNameDel varchar(50), MiddleInitDel varchar(50), EmployeeIDDel varchar(50), EmployeeUIDDel int, EmployeeDeletedDate datetime, DepartmentID int, EmployeeUID int);
+CREATE TABLE best_system (FacilityID int, ID int, KeywayID int, GmMasterKeyID int, SystemName varchar(50), SystemTypeIx int, PinSizeIx int, MarkIx int, KeyStamp varchar(50));
+CREATE TABLE keymark_sel (FacilityID int, ID int, SelMasterKeyID int, SelOperKeyIDID int);
+CREATE TABLE best_key (FacilityID int, ID int, KeymarkID int, KeyDispositonID int, KeyProductID int, DescriptionID int, KeySerialNo varchar(50), KeySerialize int, KeyUID int, KeyDispositionUID int, KeyDispositionTypeID int, KeyOosDate datetime, KeyFinalDispUID int, KeyFinalDispTypeID int);
+CREATE TABLE best_key_notes (FacilityID int, ID int, note varchar(max));
+CREATE TABLE control_key (FacilityID int, ID int, ControlKeymarkID int, SeriesKeymarkID int);
+CREATE TABLE control_sel (FacilityID int, ID int, SelMasterCoreID int, SelOperCoreID int);
+CREATE TABLE keyways (FacilityID int, ID int, KeywayName varchar(50));
+CREATE TABLE cores (FacilityID int, ID int, CoremarkID int, DispositionID int, ProductID int, CoreSerialNo varchar(50), CoreSerialize int, CoreUID int, CoreDispositionUID int, CoreDispositionTypeID int, CoreOosDate datetime, CoreFinalDispUID int, CoreFinalDispTypeID int);
+CREATE TABLE core_notes (FacilityID int, ID int, Note varchar(max));
+CREATE TABLE keyrings (FacilityID int, ID int, DescriptionID int, DispositionID int, KeyringID varchar(50), KeyringUID int, DispostionUID int, DispositionType int, KeyringOosDate datetime);
+CREATE TABLE keyring_notes (FacilityID int, ID int, Note varchar(max));
+CREATE TABLE best_locks (FacilityID int, ID int, DescriptionID int, DispositionID int, ProductID int, LockSerialNo varchar(50), LockSerialize int, DispositionUID int, DispositionTypeID int, OosDate datetime, lock_uid int);
+CREATE TABLE best_locks_notes (FacilityID int, ID int, Note varchar(max));
+CREATE TABLE doors (FacilityID int, ID int, DescriptionID int, DoorTypeID int, DoorNumber varchar(50), Area varchar(50), DoorUID int, BuildingID int);
+CREATE TABLE door_notes (FacilityID int, ID int, note varchar(max));
+CREATE TABLE door_types (FacilityID int, ID int, DoorTypeName varchar(50));
+CREATE TABLE doors_deleted (FacilityID int, ID int, DescriptionIDDel int, DoorTypeIDDel int, DoorNumberDel varchar(50), AreaDel varchar(50), DoorUIDDel int, DoorDeletedDate datetime, BuildingID int);
+CREATE TABLE facility_products (FacilityID int, ID int, ProductName varchar(50));
+CREATE TABLE facility_product_notes (FacilityID int, ID int, note varchar(max));
+CREATE TABLE facility_users (FacilityID int, ID int, UserLogin varchar(50));
+CREATE TABLE losts (FacilityID int, ID int, DescriptionID int);
+CREATE TABLE stolens (FacilityID int, ID int, DescriptionID int);
+CREATE TABLE destroyeds (FacilityID int, ID int, DescriptionID int);
+CREATE TABLE unassigned (FacilityID int, ID int, DescriptionID int);
+CREATE TABLE histories (FacilityID int, ID int, ItemID int, ToID int, UserID int, DatetimeWhen datetime, DateReturn datetime, DateDue datetime, Comment varchar(50), ItemParentID int, ItemParentType int, ToParentID int, ToParentType int);
+CREATE TABLE masterkeys (FacilityID int, ID int, BestSystemID int, IsMasterID int);
+CREATE TABLE masterkeys_notes (FacilityID int, ID int, note varchar(max));
+CREATE TABLE keymarks (FacilityID int, ID int, KeymarkStatusID int, KeymarkSystemID int, Keymark varchar(50), Keycut varchar(50), LevelIx int, MasterkeyID int);
+CREATE TABLE keymark_notes (FacilityID int, ID int, note varchar(max));
+CREATE TABLE coremarks (FacilityID int, ID int, Coremark varchar(50), KeymarkID int);
+CREATE TABLE coremarks_notes (FacilityID int, ID int, note varchar(max));
+CREATE TABLE cabinets (FacilityID int, ID int, DescriptionID int, CabinetName varchar(50));
+CREATE TABLE cabinets_notes (FacilityID int, ID int, note varchar(max));
+CREATE TABLE hooks (FacilityID int, ID int, HookName varchar(50), HookDescription varchar(50), HookUID int, CabinetID int);
+CREATE TABLE hooks_notes (FacilityID int, ID int, note varchar(max));
+CREATE TABLE hooks_deleted (FacilityID int, ID int, HookNameDel varchar(50), HookDescriptionDel varchar(50), HookUIDDel int, HookDeletedDate datetime, CabinetID int);
+CREATE TABLE hooks_deleted_notes (FacilityID int, ID int, note varchar(max));
+CREATE TABLE keymark_statuses (FacilityID int, ID int, KeymarkStatusName varchar(50));
