@@ -12,6 +12,8 @@ namespace RDMExporter.Tests
     {
         public static readonly string SampleData = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "stubs", "rdm", "data"));
 
+        public static readonly string FacilityDBSql = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "001_RDMExporter", "sql", "FacilityDB.sql"));
+
         public static string NewFolder()
         {
             string folder = Path.Combine(Path.GetTempPath(), "rdmexporter-" + Guid.NewGuid().ToString("N"));
