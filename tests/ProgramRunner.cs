@@ -36,9 +36,14 @@ namespace RDMExporter.Tests
             }
 
             using Process process = Process.Start(start);
-            string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
-            process.WaitForExit();
-            return (process.ExitCode, output);
+            var output = process.StandardOutput.ReadToEndAsync();
+            var errors = process.StandardError.ReadToEndAsync();
+            if (!process.WaitForExit(120000))
+            {
+                process.Kill(true);
+                throw new TimeoutException("RDMExporter " + string.Join(" ", args) + " did not end");
+            }
+            return (process.ExitCode, output.Result + errors.Result);
         }
 
         // The rows of a CSV file the writers made, by column name (the sample's values hold no commas).

@@ -355,18 +355,18 @@ static int membership_of_current(database *db, int16_t set)
     return -1;
 }
 
+/* 0 if the current record is a member in the set, else 1. */
 int16_t d_ismember(int16_t set, uint32_t h)
 {
     int16_t st;
     database *db = get_set(h, set, &st);
     if (db == NULL)
         return st;
-    if (db->current < 0)
-        return E_NOCR;
     return membership_of_current(db, set) >= 0 ? S_OKAY : S_EOS;
 }
 
-/* The current record becomes the set's current member, and its owner the current owner. */
+/* The current record becomes the set's current member, and its owner the current owner;
+ * 1 if it is no member. */
 int16_t d_setmr(int16_t set, uint32_t h)
 {
     int16_t st;
@@ -374,8 +374,6 @@ int16_t d_setmr(int16_t set, uint32_t h)
     database *db = get_set(h, set, &st);
     if (db == NULL)
         return st;
-    if (db->current < 0)
-        return E_NOCR;
     if ((m = membership_of_current(db, set)) < 0)
         return S_EOS;
     db->member[set] = m;
