@@ -10,9 +10,12 @@ namespace RDMExporter.Tests
     // databases in a static dictionary, and RDM_DATA_DIR has to be in the process's environment.
     public static class ProgramRunner
     {
-        public static readonly string SampleData = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "stubs", "rdm", "data"));
+        // The checkout's root, from tests/bin/<configuration>/<framework>/.
+        private static readonly string Root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", ".."));
 
-        public static readonly string FacilityDBSql = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "001_RDMExporter", "sql", "FacilityDB.sql"));
+        public static readonly string SampleData = Path.Combine(Root, "stubs", "rdm", "data");
+
+        public static readonly string FacilityDBSql = Path.Combine(Root, "001_RDMExporter", "sql", "FacilityDB.sql");
 
         public static string NewFolder()
         {
