@@ -31,6 +31,8 @@ namespace RDMExporter.Tests
         {
             Assert.Equal(DateTime.MinValue, Database.FromUnixTime(0));
             Assert.Equal(new DateTime(2024, 3, 1, 12, 30, 0), Database.FromUnixTime(1709296200));
+            // Unix time counts from midnight UTC, whatever the machine's time zone.
+            Assert.Equal(DateTimeKind.Utc, Database.FromUnixTime(1709296200).Kind);
         }
     }
 }

@@ -502,7 +502,7 @@ namespace RDMServices
         public static DateTime FromUnixTime(Int64 unixTime)
         {
             if (unixTime == 0) return DateTime.MinValue;
-            var epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Local);
+            var epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             return epoch.AddSeconds(unixTime);
         }//end UnixTime
     }
