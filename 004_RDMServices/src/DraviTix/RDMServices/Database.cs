@@ -394,6 +394,7 @@ namespace RDMServices
                             string note = GetStringFromByteArrayStartingFromOffset(buffer, 0, 1000).Replace(Environment.NewLine, "newline");
                             noteList.Add(note);
                         }
+                        d_crfree(db.DbHandle);
                     }
                 }
                 d_csfree(set, db.DbHandle);
