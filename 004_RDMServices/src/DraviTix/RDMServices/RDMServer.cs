@@ -109,6 +109,8 @@ namespace RDMServices
         //Close an individual database/file by closing its database handle.
         public static short CloseDatabase(Database db)
         {
+            //Drop it from the open databases so that it can be opened again.
+            _databases.Remove(_databases.FirstOrDefault(d => d.Value == db).Key ?? string.Empty);
             return d_iclose(db.DbHandle);
         }//end CloseDatabase
 
@@ -116,6 +118,7 @@ namespace RDMServices
         public static void CloseAllDatabases()
         {
             d_close(_hSess);
+            _databases.Clear();
         }//end CloseDatabases
 
         //Public method to retrieve a database object instance based on the string name for the database.
