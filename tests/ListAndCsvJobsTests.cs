@@ -77,6 +77,10 @@ namespace RDMExporter.Tests
             Assert.Equal(new[] { "D-100", "D-101", "D-200", "GATE-1" }, doors.Select(d => d["DoorNumber"]));
             Assert.Equal(new[] { "1", "1", "2", "" }, doors.Select(d => d["BuildingID"]));
 
+            // Names that fill their whole field, with no 0 at the end.
+            Assert.Equal(new[] { "Exterior", "Office with card read" }, csv.ReadFacility("door_types.csv").Select(t => t["DoorTypeName"]));
+            Assert.Equal(new[] { "North zone", "South zone and parking garages" }, csv.ReadFacility("facility_zones.csv").Select(z => z["FacilityZoneName"]));
+
             var notes = csv.ReadFacility("building_notes.csv");
             Assert.Equal(new[] { "North entrancenewlineuses a 7-pin core", "Alarm code at desk" }, notes.Select(n => n["Note"]));
         }

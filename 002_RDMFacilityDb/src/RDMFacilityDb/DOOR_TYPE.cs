@@ -87,7 +87,7 @@ namespace RDMFacilityDb
         public string? door_type_name = string.Empty;
         public DOOR_TYPE(Database db, byte[] data, int id)
         {
-            door_type_name = Database.GetStringFromByteArrayStartingFromOffset(data, 0, 23);          // offset to start of record
+            door_type_name = Database.GetStringFromByteArrayStartingFromOffset(data, 0, DOOR_TYPES.DoorTypeSize);          // offset to start of record
             recAddr = Database.GetDatabaseAddressOfCurrentRecord(db.DbHandle);
             ID = id;
         }

@@ -111,7 +111,7 @@ namespace RDMFacilityDb
 
         public FACILITY_ZONE(Database db, byte[] data, int id)
         {
-            facility_zone_name = Database.GetStringFromByteArrayStartingFromOffset(data, 0, 30-9);
+            facility_zone_name = Database.GetStringFromByteArrayStartingFromOffset(data, 0, FACILITY_ZONES.FacilityZoneSize);
             recAddr = Database.GetDatabaseAddressOfCurrentRecord(db.DbHandle);
 
             ID = id;
