@@ -45,7 +45,7 @@ namespace RDMExporter.Tests
             var sql = new SqlFolder();
             var (exitCode, output) = Run(sql.Folder, SampleData, "sql", "RDMSite");
 
-            Assert.Equal(0, exitCode);
+            Assert.True(exitCode == 0, output);
             Assert.Equal(new[] { "7-pin IC core", "L9050 mortise", "Padlock 21B" }, sql.Query("RDMSite", "SELECT ProductName FROM products").Select(r => r[0]));
             Assert.Equal(new[] { "Best Access", "Schlage" }, sql.Query("RDMSite", "SELECT ManufacturerName FROM manufacturers").Select(r => r[0]));
             Assert.Equal(new[] { "Main", "Annex" }, sql.Query("RDMSite", "SELECT FacilityName FROM facilities").Select(r => r[0]));
@@ -55,11 +55,8 @@ namespace RDMExporter.Tests
             Assert.Equal("ksnet_acme_main", master[1]);
             Assert.Equal(new[] { master[0] + "|Science Hall", master[0] + "|Library" }, sql.Query("RDMFacility", "SELECT FacilityID, BuildingName FROM buildings").Select(r => string.Join("|", r)));
             Assert.Equal(new[] { "D-100|1", "D-101|1", "D-200|2", "GATE-1|" }, sql.Query("RDMFacility", "SELECT DoorNumber, BuildingID FROM doors WHERE FacilityID = " + master[0]).Select(r => string.Join("|", r)));
-
-            // CreateTables makes no facility_user_notes: that bulk copy is logged and the run goes on.
-            int error = output.IndexOf("Product_Site: BULKCOPY ERROR : Cannot access destination table 'facility_user_notes'");
-            Assert.True(error >= 0, output);
-            Assert.True(output.IndexOf("BULKCOPY :: facility_description") > error, output);
+            // A site user's notes, under the user's current facility.
+            Assert.Equal(new[] { "1|1|Administrator account" }, sql.Query("RDMSite", "SELECT * FROM facility_user_notes").Select(r => string.Join("|", r)));
         }
 
         [Fact]

@@ -45,6 +45,7 @@ namespace RDMExporterWriters
    sb.Append("CREATE TABLE users (ID int,Privileges bigint,ToolUse bigint,DescriptionID int,CurrentFacilityID int,Login varchar(50),Password varchar(50),UseColor int,PERMIT_BUILDING bit,PERMIT_CABINET bit,PERMIT_CORE bit,PERMIT_COREMARK bit,PERMIT_DEPT bit,PERMIT_DISPLACED bit,PERMIT_DOOR bit,PERMIT_EMPLOYEE bit,PERMIT_FACILITY bit,PERMIT_HOOK bit,PERMIT_KEY_CARD bit,PERMIT_KEYMARK bit,PERMIT_KEYRING bit,PERMIT_LOCK bit,PERMIT_MASTERKEY bit,PERMIT_PRODUCT bit,PERMIT_REPORTS bit,PERMIT_SITE bit,PERMIT_UNASSIGNED bit,PERMIT_USER bit,PERMIT_SUPER_USER bit,PERMIT_VIEW_CODES bit,PERMIT_UPDATE bit,PERMIT_TRANSACTIONS bit,PERMIT_PIN_CALC bit,PERMIT_VIEW_MASTER_CODES bit,PERMIT_UPDATE_SOME bit,PERMIT_TRANSACTIONS_SOME bit,PERMIT_TRANS_RPT bit,PERMIT_UPDATE_BUILDING bit,PERMIT_UPDATE_CABINET bit,PERMIT_UPDATE_CORE bit,PERMIT_UPDATE_COREMARK bit,PERMIT_UPDATE_DEPT bit,PERMIT_UPDATE_DISPLACED bit,PERMIT_UPDATE_DOOR bit,PERMIT_UPDATE_EMPLOYEE bit,PERMIT_UPDATE_FACILITY bit,PERMIT_UPDATE_HOOK bit,PERMIT_UPDATE_KEY bit,PERMIT_UPDATE_KEYMARK bit,PERMIT_UPDATE_KEYRING bit,PERMIT_UPDATE_LOCK bit,PERMIT_UPDATE_MASTERKEY bit,PERMIT_UPDATE_PRODUCT bit,PERMIT_UPDATE_REPORTS bit,PERMIT_UPDATE_SITE bit,PERMIT_UPDATE_UNASSIGNED bit,PERMIT_UPDATE_USER bit,PERMIT_TRANS_BUILDING bit,PERMIT_TRANS_CABINET bit,PERMIT_TRANS_CORE bit,PERMIT_TRANS_COREMARK bit,PERMIT_TRANS_DEPT bit,PERMIT_TRANS_DISPLACED bit,PERMIT_TRANS_DOOR bit,PERMIT_TRANS_EMPLOYEE bit,PERMIT_TRANS_FACILITY bit,PERMIT_TRANS_HOOK bit,PERMIT_TRANS_KEY bit,PERMIT_TRANS_KEYMARK bit,PERMIT_TRANS_KEYRING bit,PERMIT_TRANS_LOCK bit,PERMIT_TRANS_MASTERKEY bit,PERMIT_TRANS_PRODUCT bit,PERMIT_TRANS_REPORTS bit,PERMIT_TRANS_SITE bit,PERMIT_TRANS_UNASSIGNED bit,PERMIT_TRANS_USER BIT);");
    sb.Append("CREATE TABLE site_descriptions (ID int,Description varchar(50));");
    sb.Append("CREATE TABLE site_notes (ID int,Note varchar(max));");
+   sb.Append("CREATE TABLE facility_user_notes (FacilityID int,ID int,Note varchar(max));");
    using (var connection = new SqlConnection(ConfigurationManager.AppSettings["PartialConnectionString"] + ";Initial Catalog=" + DBName))
    {
     connection.Open();
@@ -314,6 +315,7 @@ namespace RDMExporterWriters
      foreach (string Note in user.notes)
      {
       DataRow data = queryData.NewRow();
+      if (user.current_facility_dba.RecId>0) data["FacilityID"] = user.current_facility_dba.RecId;
       data["ID"] = user.recAddr.RecId;
       data["note"] = Note;
       queryData.Rows.Add(data);
