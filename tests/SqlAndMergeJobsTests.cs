@@ -73,6 +73,13 @@ namespace RDMExporter.Tests
                 sql.Query("RDMFacility", "SELECT FacilityID, BuildingName FROM buildings").Select(r => string.Join("|", r)));
             Assert.Equal(new[] { "D-100-X", "D-101-X", "D-200-X", "GATE-1-X", "P-D-100", "P-D-101", "P-D-200", "P-GATE-1" },
                 sql.Query("RDMFacility", "SELECT DoorNumber FROM doors").Select(r => r[0]));
+
+            // A table the bulk copy can't write ends the run with its error, as a failure.
+            sql.Query("RDMFacility", "DROP TABLE facility_users");
+            var (exitCode, output) = Run(sql.Folder, SampleData, "merge", "ksnet_acme_main", "-Y", "suffix", "MAIN");
+            Assert.Equal(1, exitCode);
+            Assert.Contains("BULKCOPY ERROR : Cannot access destination table 'facility_users'", output);
+            Assert.DoesNotContain("BULKCOPY :: losts", output);
         }
     }
 }

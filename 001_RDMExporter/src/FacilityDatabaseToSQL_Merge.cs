@@ -45,6 +45,7 @@ namespace RDMExporterWriters
                 {
                     Console.WriteLine();
                     Log.Error("BULKCOPY ERROR : " + ex.Message);
+                    throw;
 
                 }
 

@@ -29,6 +29,7 @@ namespace RDMExporterWriters
                 {
                     Console.WriteLine();
                     Serilog.Log.Information("BULKCOPY ERROR : " + ex.Message);
+                    throw;
                 }
 
             }

@@ -27,6 +27,7 @@ namespace RDMExporterWriters
     {
      Console.WriteLine();
      Log.Information("Product_Site: BULKCOPY ERROR : "+ex.Message);
+     throw;
     }
    }
     
