@@ -77,7 +77,7 @@ namespace RDMExporterWriters
             using (SqlConnection cnn = new SqlConnection(PartialConnectionString + @";Initial Catalog=" + FacDB))
             {
                 cnn.Open();
-                using (SqlCommand cmdMaster = new SqlCommand("INSERT INTO facility_master ([FacilityName],[Demarcation],Prefix,MergeFacilityName,separator) VALUES (@FacilityName,@Demarcation,@Prefix,@MergeFacilityName,@Separator); SELECT IDENT_CURRENT('facility_master')", cnn))
+                using (SqlCommand cmdMaster = new SqlCommand("INSERT INTO facility_master ([FacilityName],[Demarcation],Prefix,MergeFacilityName,separator) VALUES (@FacilityName,@Demarcation,@Prefix,@MergeFacilityName,@Separator); SELECT SCOPE_IDENTITY()", cnn))
                 {
                     cmdMaster.Parameters.AddWithValue("@FacilityName", DBName ?? "");
                     cmdMaster.Parameters.AddWithValue("@Demarcation", Demarcation ?? "");

@@ -54,7 +54,7 @@ namespace System.Data.SqlClient
             sql = Regex.Replace(sql, @"USE\s+\[(?:[^\]]|\]\])*\]\s*;", "", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"varchar\s*\(\s*max\s*\)", "text", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bint\s+IDENTITY\s*\(\s*1\s*,\s*1\s*\)", "INTEGER", RegexOptions.IgnoreCase);
-            return Regex.Replace(sql, @"IDENT_CURRENT\s*\(\s*'([^']*)'\s*\)", m => "(SELECT max(rowid) FROM \"" + m.Groups[1].Value + "\")", RegexOptions.IgnoreCase);
+            return Regex.Replace(sql, @"SCOPE_IDENTITY\s*\(\s*\)", "last_insert_rowid()", RegexOptions.IgnoreCase);
         }
     }
 

@@ -44,7 +44,7 @@ namespace RDMExporterWriters
             {
                 con.Open();
                 using (SqlCommand cmd = new SqlCommand("INSERT INTO facility_master ([FacilityName]) VALUES (@FacilityName); " +
-                    "SELECT IDENT_CURRENT('facility_master')", con))
+                    "SELECT SCOPE_IDENTITY()", con))
                 {
                     cmd.Parameters.AddWithValue("@FacilityName", DBName ?? "");
                     FacilityID = Convert.ToInt32(cmd.ExecuteScalar());
