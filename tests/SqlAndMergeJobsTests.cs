@@ -55,6 +55,9 @@ namespace RDMExporter.Tests
             Assert.Equal("ksnet_acme_main", master[1]);
             Assert.Equal(new[] { master[0] + "|Science Hall", master[0] + "|Library" }, sql.Query("RDMFacility", "SELECT FacilityID, BuildingName FROM buildings").Select(r => string.Join("|", r)));
             Assert.Equal(new[] { "D-100|1", "D-101|1", "D-200|2", "GATE-1|" }, sql.Query("RDMFacility", "SELECT DoorNumber, BuildingID FROM doors WHERE FacilityID = " + master[0]).Select(r => string.Join("|", r)));
+            Assert.Equal(new[] { "1|1|Acme University", "2||Acme Annex" }, sql.Query("RDMSite", "SELECT ID, DescriptionID, CustomerName FROM sites").Select(r => string.Join("|", r)));
+            Assert.Equal(new[] { "Main campus site", "Annex site" }, sql.Query("RDMSite", "SELECT Description FROM site_descriptions").Select(r => r[0]));
+            Assert.Equal(new[] { "1|Site opened in 2019" }, sql.Query("RDMSite", "SELECT * FROM site_notes").Select(r => string.Join("|", r)));
             // A site user's notes, under the user's current facility.
             Assert.Equal(new[] { "1|1|Administrator account" }, sql.Query("RDMSite", "SELECT * FROM facility_user_notes").Select(r => string.Join("|", r)));
         }

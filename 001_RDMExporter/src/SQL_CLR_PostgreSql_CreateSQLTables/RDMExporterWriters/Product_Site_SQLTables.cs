@@ -324,6 +324,80 @@ namespace RDMExporterWriters
     }
     WriteDataToDatabase(queryData, DBName, "facility_user_notes");
    }
+   using (DataTable queryData = new DataTable())
+   {
+    queryData.Columns.Add("ID", typeof(int));
+    queryData.Columns.Add("DescriptionID", typeof(int));
+    queryData.Columns.Add("InstallDate", typeof(string));
+    queryData.Columns.Add("SerialNo", typeof(string));
+    queryData.Columns.Add("CustomerName", typeof(string));
+    queryData.Columns.Add("Address1", typeof(string));
+    queryData.Columns.Add("Address2", typeof(string));
+    queryData.Columns.Add("City", typeof(string));
+    queryData.Columns.Add("State", typeof(string));
+    queryData.Columns.Add("Zip", typeof(string));
+    queryData.Columns.Add("Country", typeof(string));
+    queryData.Columns.Add("Contact1Name", typeof(string));
+    queryData.Columns.Add("Contact1Phone", typeof(string));
+    queryData.Columns.Add("Contact1Fax", typeof(string));
+    queryData.Columns.Add("Contact2Name", typeof(string));
+    queryData.Columns.Add("Contact2Phone", typeof(string));
+    queryData.Columns.Add("Contact2Fax", typeof(string));
+    DataRow data;
+    foreach (var site in RDMSiteDb.SITES.sites)
+    {
+     data = queryData.NewRow();
+     data["ID"] = site.recAddr.RecId;
+     if (site.description_dba.RecId>0) data["DescriptionID"] = site.description_dba.RecId;
+     data["InstallDate"] = site.install_date;
+     data["SerialNo"] = site.serial_no;
+     data["CustomerName"] = site.customer_name;
+     data["Address1"] = site.address1;
+     data["Address2"] = site.address2;
+     data["City"] = site.city;
+     data["State"] = site.state;
+     data["Zip"] = site.zip;
+     data["Country"] = site.country;
+     data["Contact1Name"] = site.contact1_name;
+     data["Contact1Phone"] = site.contact1_phone;
+     data["Contact1Fax"] = site.contact1_fax;
+     data["Contact2Name"] = site.contact2_name;
+     data["Contact2Phone"] = site.contact2_phone;
+     data["Contact2Fax"] = site.contact2_fax;
+     queryData.Rows.Add(data);
+    }
+    WriteDataToDatabase(queryData, DBName, "sites");
+   }
+   using (DataTable queryData = new DataTable())
+   {
+    queryData.Columns.Add("ID", typeof(int));
+    queryData.Columns.Add("Description", typeof(string));
+    DataRow data;
+    foreach (var descr in RDMSiteDb.SITE_DESCRIPTIONS.descriptions)
+    {
+     data = queryData.NewRow();
+     data["ID"] = descr.recAddr.RecId;
+     data["Description"] = descr.description;
+     queryData.Rows.Add(data);
+    }
+    WriteDataToDatabase(queryData, DBName, "site_descriptions");
+   }
+   using (DataTable queryData = new DataTable())
+   {
+    queryData.Columns.Add("ID", typeof(int));
+    queryData.Columns.Add("Note", typeof(string));
+    foreach (RDMSiteDb.SITE site in RDMSiteDb.SITES.sites)
+    {
+     foreach (string Note in site.notes)
+     {
+      DataRow data = queryData.NewRow();
+      data["ID"] = site.recAddr.RecId;
+      data["Note"] = Note;
+      queryData.Rows.Add(data);
+     }
+    }
+    WriteDataToDatabase(queryData, DBName, "site_notes");
+   }
   }
  }
 }
