@@ -15,7 +15,7 @@ namespace RDMExporter.Tests
 
         public static readonly string SampleData = Path.Combine(Root, "stubs", "rdm", "data");
 
-        public static readonly string FacilityDBSql = Path.Combine(Root, "001_RDMExporter", "sql", "FacilityDB.sql");
+        public static readonly string FacilityDBSql = Path.Combine(Root, "RDMExporter", "sql", "FacilityDB.sql");
 
         public static string NewFolder()
         {
