@@ -15,7 +15,7 @@ namespace RDMFacilityDb
             control_keys.Clear();       // Reset the collection
             int id = 1;
 
-            for (Int16 status = Database.d_recfrst(12, db.DbHandle); status == Status.DOORE_SUCCESS; status = Database.d_recnext(db.DbHandle))
+            for (Int16 status = Database.d_recfrst(12, db.DbHandle); status == Status.SUCCESS; status = Database.d_recnext(db.DbHandle))
             {
                 byte[] byteArray = new byte[byteArrySize];  // data record byte array
                 Int16 r = Database.d_recread(12, ref byteArray[0], db.DbHandle);

@@ -15,11 +15,11 @@ namespace RDMFacilityDb
             doors.Clear();
 
             int id = 1;
-            for (Int16 status = Database.d_recfrst(RecType, db.DbHandle); status == Status.DOORE_SUCCESS; status = Database.d_recnext(db.DbHandle))
+            for (Int16 status = Database.d_recfrst(RecType, db.DbHandle); status == Status.SUCCESS; status = Database.d_recnext(db.DbHandle))
             {
                 byte[] byteArray = new byte[byteArrySize];
                 Int16 result = Database.d_recread(RecType, ref byteArray[0], db.DbHandle);
-                if (result == (Int16)Status.DOORE_SUCCESS)
+                if (result == Status.SUCCESS)
                 {
                     DOOR door = new DOOR(db, byteArray, id++);
                     doors.Add(door);

@@ -15,7 +15,7 @@ namespace RDMFacilityDb
             employees.Clear();      // Reset the collection
             int id = 1;
 
-            for (Int16 status = Database.d_recfrst(RecType, db.DbHandle); status == Status.DOORE_SUCCESS; status = Database.d_recnext(db.DbHandle))
+            for (Int16 status = Database.d_recfrst(RecType, db.DbHandle); status == Status.SUCCESS; status = Database.d_recnext(db.DbHandle))
             {
                 byte[] byteArray = new byte[byteArrySize];  // data record byte array
                 Int16 r = Database.d_recread(RecType, ref byteArray[0], db.DbHandle);

@@ -16,7 +16,7 @@ namespace RDMFacilityDb
             facility_users.Clear();     // Reset the collection
             int id = 1;
 
-            for (Int16 status = Database.d_recfrst(RecType, db.DbHandle); status == Status.DOORE_SUCCESS; status = Database.d_recnext(db.DbHandle))
+            for (Int16 status = Database.d_recfrst(RecType, db.DbHandle); status == Status.SUCCESS; status = Database.d_recnext(db.DbHandle))
             {
                 byte[] byteArray = new byte[FacilityUserSize];  // data record byte array
                 Int16 r = Database.d_recread(RecType, ref byteArray[0], db.DbHandle);
@@ -69,11 +69,11 @@ namespace RDMFacilityDb
             // Check if address is valid
             Int16 result = Database.d_crset(pointer, db.DbHandle);
 
-            if (result == Status.DOORE_SUCCESS)
+            if (result == Status.SUCCESS)
             {
                 byte[] byteArray = new byte[FacilityUserSize];  // data record byte array
                 Int16 r = Database.d_recread(RecType, ref byteArray[0], db.DbHandle);
-                if (r == Status.DOORE_SUCCESS)
+                if (r == Status.SUCCESS)
                 {
                     facilityUser = GetString(byteArray);
                 }

@@ -9,7 +9,7 @@ namespace RDMServices
     public static class Status
     {
         //The call succeeded.
-        public const Int16 DOORE_SUCCESS = 0;
+        public const Int16 SUCCESS = 0;
 
     }//end class
 }
