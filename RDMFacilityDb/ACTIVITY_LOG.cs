@@ -48,13 +48,6 @@ namespace RDMFacilityDb
                 log_recs.Add(log_rec);
             }
 
-            foreach (ACTIVITY_LOG log_rec in log_recs)
-            {
-
-                _ = log_rec.activity_data;
-
-            }
-
             return log_recs.Count;
         }
 

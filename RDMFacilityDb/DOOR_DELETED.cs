@@ -27,11 +27,6 @@ namespace RDMFacilityDb
                 doors.Add(dr);
             }
 
-            foreach (DOOR_DELETED dr in doors)
-            {
-
-            }
-
             return doors.Count;
         }
     }

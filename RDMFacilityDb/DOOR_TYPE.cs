@@ -19,7 +19,7 @@ namespace RDMFacilityDb
             for (Int16 status = Database.d_recfrst(RecType, db.DbHandle); status == Status.SUCCESS; status = Database.d_recnext(db.DbHandle))
             {
                 byte[] byteArray = new byte[DoorTypeSize];  // data record byte array
-                Int16 r = Database.d_recread(RecType, ref byteArray[0], db.DbHandle);
+                Database.d_recread(RecType, ref byteArray[0], db.DbHandle);
 
                 DOOR_TYPE door_type = new DOOR_TYPE(db, byteArray, id++);
 

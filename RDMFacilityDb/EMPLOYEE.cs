@@ -18,7 +18,7 @@ namespace RDMFacilityDb
             for (Int16 status = Database.d_recfrst(RecType, db.DbHandle); status == Status.SUCCESS; status = Database.d_recnext(db.DbHandle))
             {
                 byte[] byteArray = new byte[byteArrySize];  // data record byte array
-                Int16 r = Database.d_recread(RecType, ref byteArray[0], db.DbHandle);
+                Database.d_recread(RecType, ref byteArray[0], db.DbHandle);
 
                 EMPLOYEE employee = new EMPLOYEE(db, byteArray, id++);
 

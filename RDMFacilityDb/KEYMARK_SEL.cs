@@ -20,7 +20,7 @@ namespace RDMFacilityDb
             for (Int16 status = Database.d_recfrst(10, db.DbHandle); status == Status.SUCCESS; status = Database.d_recnext(db.DbHandle))
             {
                 byte[] byteArray = new byte[byteArrySize];  // data record byte array
-                Int16 r =  Database.d_recread(10, ref byteArray[0], db.DbHandle);
+                Database.d_recread(10, ref byteArray[0], db.DbHandle);
 
                 KEYMARK_SEL keymark_sel = new KEYMARK_SEL(db, byteArray, id++);
 

@@ -27,11 +27,6 @@ namespace RDMFacilityDb
                 keymark_statuses.Add(keymark_status);
             }
 
-            foreach (KEYMARK_STATUS keymark_status in keymark_statuses)
-            {
-
-            }
-
             return keymark_statuses.Count;
         }
     }

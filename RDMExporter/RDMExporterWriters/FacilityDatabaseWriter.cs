@@ -15,9 +15,6 @@ namespace RDMExporterWriters
 
         public static void WriteData(string folder)
         {
-            string filename;
-
-            filename = System.IO.Path.GetFileName(folder);
             if (!Directory.Exists(folder)) Directory.CreateDirectory(folder);
 
             var fs0 = File.CreateText(folder + "\\facility_descriptions.csv");
