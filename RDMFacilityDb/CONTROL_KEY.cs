@@ -15,10 +15,10 @@ namespace RDMFacilityDb
             control_keys.Clear();       // Reset the collection
             int id = 1;
 
-            for (Int16 status = Database.d_recfrst(12, db.DbHandle); status == Status.SUCCESS; status = Database.d_recnext(db.DbHandle))
+            for (Int16 status = Database.d_recfrst(RecType, db.DbHandle); status == Status.SUCCESS; status = Database.d_recnext(db.DbHandle))
             {
                 byte[] byteArray = new byte[byteArrySize];  // data record byte array
-                Database.d_recread(12, ref byteArray[0], db.DbHandle);
+                Database.d_recread(RecType, ref byteArray[0], db.DbHandle);
 
                 CONTROL_KEY control_key = new CONTROL_KEY(db, byteArray, id++);
 

@@ -91,7 +91,7 @@ namespace RDMFacilityDb
 
         public EMPLOYEE_TITLE(Database db, byte[] data, int id)
         {
-            employee_title_name = Database.GetStringFromByteArrayStartingFromOffset(data, 0, 23);
+            employee_title_name = Database.GetStringFromByteArrayStartingFromOffset(data, 0, EMPLOYEE_TITLES.EmployeeTitleSize);
             recAddr = Database.GetDatabaseAddressOfCurrentRecord(db.DbHandle);
 
             ID = id;

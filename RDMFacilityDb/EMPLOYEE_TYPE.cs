@@ -45,7 +45,7 @@ namespace RDMFacilityDb
         public static string GetType(byte[] data)
         {
             List<char> result = new List<char>();
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < EmployeeTypeSize; i++)
             {
                 if (data[i] > 0)
                 {
@@ -90,7 +90,7 @@ namespace RDMFacilityDb
 
         public EMPLOYEE_TYPE(Database db, byte[] data, int id)
         {
-            employee_type_name = Database.GetStringFromByteArrayStartingFromOffset(data, 0, 16);
+            employee_type_name = Database.GetStringFromByteArrayStartingFromOffset(data, 0, EMPLOYEE_TYPES.EmployeeTypeSize);
             recAddr = Database.GetDatabaseAddressOfCurrentRecord(db.DbHandle);
 
             ID = id;

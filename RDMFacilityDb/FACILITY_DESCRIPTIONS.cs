@@ -111,7 +111,7 @@ namespace RDMFacilityDb
 
         public FACILITY_DESCRIPTION(Database db, byte[] data, int id)
         {
-            description = Database.GetStringFromByteArrayStartingFromOffset(data, 0, 30);
+            description = Database.GetStringFromByteArrayStartingFromOffset(data, 0, FACILITY_DESCRIPTIONS.FacilityDescriptionSize);
             recAddr = Database.GetDatabaseAddressOfCurrentRecord(db.DbHandle);
 
             ID = id;

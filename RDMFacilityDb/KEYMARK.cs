@@ -55,7 +55,7 @@ namespace RDMFacilityDb
 
             do
             {
-                dbStatus = RDMServices.Database.d_rtlock(32, "r", dbHandle);
+                dbStatus = RDMServices.Database.d_rtlock(MASTERKEYS.RecType, "r", dbHandle);
             }
             while (dbStatus == 5);
 
@@ -74,7 +74,7 @@ namespace RDMFacilityDb
 
                             do
                             {
-                                dbStatus = RDMServices.Database.d_rtlock(12, "r", dbHandle);
+                                dbStatus = RDMServices.Database.d_rtlock(CONTROL_KEYS.RecType, "r", dbHandle);
                             }
                             while (dbStatus == 5);
 
@@ -90,7 +90,7 @@ namespace RDMFacilityDb
                             {
                                 dbStatus = 0;
                             }
-                            RDMServices.Database.d_rtfree(12, dbHandle);
+                            RDMServices.Database.d_rtfree(CONTROL_KEYS.RecType, dbHandle);
 
                         }
                         else if ((dbStatus = RDMServices.Database.d_ismember(6, dbHandle)) == 0)
@@ -161,9 +161,9 @@ namespace RDMFacilityDb
                 }
             }
 
-            RDMServices.Database.d_rtfree(32, dbHandle);
+            RDMServices.Database.d_rtfree(MASTERKEYS.RecType, dbHandle);
             
-            RDMServices.Database.d_rtfree(33, dbHandle);
+            RDMServices.Database.d_rtfree(RecType, dbHandle);
 
         }
 

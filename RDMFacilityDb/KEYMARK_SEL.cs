@@ -17,10 +17,10 @@ namespace RDMFacilityDb
             keymark_sels.Clear();       // Reset the collection
             int id = 1;
 
-            for (Int16 status = Database.d_recfrst(10, db.DbHandle); status == Status.SUCCESS; status = Database.d_recnext(db.DbHandle))
+            for (Int16 status = Database.d_recfrst(RecType, db.DbHandle); status == Status.SUCCESS; status = Database.d_recnext(db.DbHandle))
             {
                 byte[] byteArray = new byte[byteArrySize];  // data record byte array
-                Database.d_recread(10, ref byteArray[0], db.DbHandle);
+                Database.d_recread(RecType, ref byteArray[0], db.DbHandle);
 
                 KEYMARK_SEL keymark_sel = new KEYMARK_SEL(db, byteArray, id++);
 
