@@ -20,9 +20,9 @@ namespace RDMFacilityDb
                 byte[] data = new byte[byteArrySize];
                 RDMServices.Database.d_recread(RecType, ref data[0], db.DbHandle);
 
-                HISTORY hk = new HISTORY(db, data, rowCount++);
+                HISTORY history = new HISTORY(db, data, rowCount++);
 
-                history_recs.Add(hk);
+                history_recs.Add(history);
             }
 
             return history_recs.Count;

@@ -57,7 +57,7 @@ namespace RDMFacilityDb
         /// </summary>
         /// <param name="db"></param>
         /// <param name="address"></param>
-        public static string GetFacilityZoneByAddress(Database db, DB_ADDR address)
+        public static string GetKeywayByAddress(Database db, DB_ADDR address)
         {
             string keyway = string.Empty;
 

@@ -20,9 +20,9 @@ namespace RDMFacilityDb
                 byte[] data = new byte[RecSize];
                 RDMServices.Database.d_recread(RecType, ref data[0], db.DbHandle);
 
-                UNASSIGNED role = new UNASSIGNED(db, data, rowCount++);
+                UNASSIGNED unassigned = new UNASSIGNED(db, data, rowCount++);
 
-                unassigneds.Add(role);
+                unassigneds.Add(unassigned);
             }
             
             return unassigneds.Count;

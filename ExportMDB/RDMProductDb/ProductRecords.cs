@@ -23,8 +23,8 @@ namespace RDMProductDb
                 byte[] data = new byte[recordLength];
                 Database.d_recread(MANUFACTURERS.RecType, ref data[0], db.DbHandle);
 
-                MANUFACTURER MANUFACTURER = new MANUFACTURER(db, data, nextIndex++);
-                manufacturers.Add(MANUFACTURER);
+                MANUFACTURER manufacturer = new MANUFACTURER(db, data, nextIndex++);
+                manufacturers.Add(manufacturer);
 
                 res = Database.d_recnext(db.DbHandle);
             }
@@ -64,8 +64,8 @@ namespace RDMProductDb
                 byte[] data = new byte[recordLength];
                 Database.d_recread(PRODUCTS.RecType, ref data[0], db.DbHandle);
 
-                PRODUCT PRODUCT = new PRODUCT(db, data, nextIndex);
-                products.Add(PRODUCT);
+                PRODUCT product = new PRODUCT(db, data, nextIndex);
+                products.Add(product);
                 res = Database.d_recnext(db.DbHandle);
                 nextIndex++;
             }

@@ -22,8 +22,8 @@ namespace RDMSiteDb
                 byte[] data = new byte[recordLength];
                 Database.d_recread(SITES.RecType, ref data[0], db.DbHandle);
 
-                SITE SITE = new SITE(db, data, nextIndex++);
-                sites.Add(SITE);
+                SITE site = new SITE(db, data, nextIndex++);
+                sites.Add(site);
 
                 res = Database.d_recnext(db.DbHandle);
             }
