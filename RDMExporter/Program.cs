@@ -77,8 +77,6 @@ namespace RDMExporter
                     }
                 }
 
-                RDMServer.CloseAllDatabases();
-                RDMServer.LogoutRDMServer();
                 return 0;
             }
             catch (Exception ex)
@@ -88,6 +86,8 @@ namespace RDMExporter
             }
             finally
             {
+                RDMServer.CloseAllDatabases();
+                RDMServer.LogoutRDMServer();
                 Log.CloseAndFlush();
             }
         }
