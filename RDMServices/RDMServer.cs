@@ -60,7 +60,9 @@ namespace RDMServices
         public static short LogoutRDMServer()
         {
             //Logout of site database
-            return s_logout(_hSess);
+            short ret = s_logout(_hSess);
+            _hSess = 0;
+            return ret;
 
         }//end method LogoutRDMServer
 
