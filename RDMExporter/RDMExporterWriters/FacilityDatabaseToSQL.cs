@@ -17,7 +17,7 @@ namespace RDMExporterWriters
                 try
                 {
                     Serilog.Log.Information("BULKCOPY :: " + SQLTable);
-                    SqlBulkCopy objbulk = new SqlBulkCopy(con);
+                    using SqlBulkCopy objbulk = new SqlBulkCopy(con);
                     objbulk.DestinationTableName = SQLTable;
                     //Inserting Bulk data into DataBase
                     con.Open();

@@ -31,7 +31,7 @@ namespace RDMExporterWriters
                     Log.Information("BULKCOPY :: " + SQLTable);
 
 
-                    SqlBulkCopy bulkCopy = new SqlBulkCopy(cnn);
+                    using SqlBulkCopy bulkCopy = new SqlBulkCopy(cnn);
 
                     bulkCopy.DestinationTableName = SQLTable;
 

@@ -17,7 +17,7 @@ namespace RDMExporterWriters
     try
     {
      Log.Information("Product_Site: BULKCOPY :: " + SQLTable);
-     SqlBulkCopy sbc = new SqlBulkCopy(connection);
+     using SqlBulkCopy sbc = new SqlBulkCopy(connection);
      sbc.DestinationTableName = SQLTable;
      connection.Open();
      sbc.WriteToServer(Data);

@@ -58,7 +58,7 @@ namespace System.Data.SqlClient
         }
     }
 
-    public sealed class SqlBulkCopy
+    public sealed class SqlBulkCopy : IDisposable
     {
         private readonly SqlConnection connection;
 
@@ -108,6 +108,11 @@ namespace System.Data.SqlClient
                 insert.ExecuteNonQuery();
             }
             transaction.Commit();
+        }
+
+        // Holds nothing of its own to free: the connection is the caller's, who closes it.
+        public void Dispose()
+        {
         }
     }
 }
